@@ -29,7 +29,7 @@ public static class example
             Engine.Frame();
             if (frame == 1)
             {
-                Console.WriteLine("player's car: " + GameObject.Find("Main Camera").GetComponent<camera_controller>().car.name);
+                Console.WriteLine("player's car: " + GameObject.Find("Main Camera").GetComponent<camera_controller>().car.gameObject.name);
             }
             if (frame % 50 == 0)
             {
@@ -176,7 +176,7 @@ public static class example
     }
 
     /// <summary>A flat map: a round route of 100 m radius, the finish across it, the start grid behind the finish
-    /// with s_1 at its back, and the checkpoints spread along the route.</summary>
+    /// with s_1 at its back, and the checkpoints spread along the route, loc_1 last before the finish.</summary>
     static GameObject map_prefab()
     {
         GameObject map = Engine.Asset(new GameObject("map"));
@@ -203,11 +203,11 @@ public static class example
         float length = circuit.Length;
         for (int n = 1; n <= 51; n++)
         {
-            child("loc_" + n, map).transform.position = circuit.GetRoutePosition(length * n / 52);
+            child("loc_" + n, map).transform.position = circuit.GetRoutePosition(-length * n / 53);
         }
         for (int i = 0; i < loc_between.GetLength(0); i++)
         {
-            child("loc_" + loc_between[i, 0] + "_" + loc_between[i, 1], map).transform.position = circuit.GetRoutePosition(length * (loc_between[i, 0] + loc_between[i, 1]) / 104);
+            child("loc_" + loc_between[i, 0] + "_" + loc_between[i, 1], map).transform.position = circuit.GetRoutePosition(-length * (loc_between[i, 0] + loc_between[i, 1]) / 106);
         }
         return map;
     }
