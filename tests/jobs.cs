@@ -14,6 +14,8 @@ public class jobs : on_level
     {
         PlayerPrefs.DeleteAll();
         PlayerPrefs.SetInt("mus_volume", 40);
+        PlayerPrefs.SetInt("c_0_c", 5);
+        PlayerPrefs.SetInt("c_0_s", 2);
         start(0);
         Assert.True(g.practice_window.activeSelf);
         Assert.Equal(0, Time.timeScale);
@@ -23,6 +25,8 @@ public class jobs : on_level
         Assert.Equal(new[] { 1, 2, 3, 4 }, cars.Select(c => c.leader_position));
         Assert.Equal(GameObject.Find("s_1").transform.position, player.transform.position);
         Assert.Same(g.material_car[0], player.sledge_go.transform.Find("car").Find("Body_LOD0").GetComponent<Renderer>().sharedMaterial);
+        Assert.Equal(new Color(0.87f, 0, 0, 1), g.material_car[0].GetColor("_BaseColor"));
+        Assert.Same(g.Stickers_textures[2], g.material_car[0].GetTexture("_MainTex"));
         Assert.Equal(0.4f, g.GetComponent<AudioSource>().volume);
         Assert.False(g.tx_timer.gameObject.activeSelf);
         start(0);

@@ -115,7 +115,6 @@ namespace UnityEngine
         public Transform transform => gameObject.transform;
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T GetComponentInChildren<T>() where T : class => gameObject.GetComponentInChildren<T>();
-        public T GetComponentInParent<T>() where T : class => gameObject.GetComponentInParent<T>();
     }
 
     public class Behaviour : Component

@@ -30,7 +30,7 @@ namespace UnityEngine
         public static void DeleteAll() => ints.Clear();
     }
 
-    public enum SystemLanguage { Belarusian = 2, English = 10, Russian = 30, Ukrainian = 39 }
+    public enum SystemLanguage { Belarusian, English, Russian, Ukrainian }
 
     public static class Application
     {
