@@ -345,6 +345,7 @@ public class game_controller_script : MonoBehaviour
         current_level = PlayerPrefs.GetInt("cur_l");
 
         MotionBlur m_blur = GameObject.Find("Main Camera").GetComponent<MotionBlur>();
+        m_blur.enabled = m_b;
         m_camera = GameObject.Find("Main Camera");
         music_player = GetComponentInChildren<AudioSource>();
         // This seeds old_theme so that the first play_music pick excludes a random track.
@@ -744,6 +745,7 @@ public class game_controller_script : MonoBehaviour
             finish_menu.gameObject.SetActive(true);
             ShowAd();
             finish_timer_on = true;
+            finish = true;
             dialog_finish();
             timer_off = true;
         }
@@ -1538,6 +1540,10 @@ public class game_controller_script : MonoBehaviour
 
     private void RequestInterstitial()
     {
+        if (this.interstitial != null)
+        {
+            this.interstitial.Destroy();
+        }
         interstitial = null;
         string adUnitId = "YOUR_ADMOB_INTERSTITIAL_UNIT_ID";
         this.interstitial = new InterstitialAd(adUnitId);

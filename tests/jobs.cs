@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
@@ -140,6 +142,9 @@ public class jobs : on_level
         Assert.Equal("Point: 10/10", g.tx1.text);
         Assert.Equal("YOU WIN!", g.tx_win_lose.text);
         Assert.StartsWith("01:", g.tx_timer.text);
+        player.transform.rotation = Quaternion.AngleAxis(180, Vector3.up) * player.transform.rotation;
+        seconds(6, false);
+        Assert.False(g.tx_wrong_way.activeSelf);
     }
 
     [Fact]
@@ -198,7 +203,9 @@ public class jobs : on_level
         for (int i = 0; i < 50 * 30 && g.tx1.text == "Point: 0/10"; i++) seconds(0.02f);
         GameObject map = GameObject.Find("map(Clone)");
         sledge car = player;
+        var interstitial = (InterstitialAd)typeof(game_controller_script).GetField("interstitial", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(g);
         g.restart_level();
+        Assert.False(interstitial.IsLoaded());
         seconds(0.02f);
         Assert.True(map == null && car == null);
         Assert.Single(GameObject.FindGameObjectsWithTag("del"));
@@ -243,6 +250,11 @@ public class jobs : on_level
         Assert.True(blur.enabled);
         g.motion_blur();
         Assert.False(blur.enabled);
+        g.motion_blur();
+        g.restart_level();
+        Assert.False(blur.enabled);
+        g.motion_blur();
+        Assert.True(blur.enabled);
     }
 
     [Fact]
