@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityStandardAssets.ImageEffects;
@@ -203,7 +202,7 @@ public class jobs : on_level
         for (int i = 0; i < 50 * 30 && g.tx1.text == "Point: 0/10"; i++) seconds(0.02f);
         GameObject map = GameObject.Find("map(Clone)");
         sledge car = player;
-        var interstitial = (InterstitialAd)typeof(game_controller_script).GetField("interstitial", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(g);
+        InterstitialAd interstitial = private_field<InterstitialAd>("interstitial");
         g.restart_level();
         Assert.False(interstitial.IsLoaded());
         seconds(0.02f);

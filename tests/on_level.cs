@@ -49,7 +49,10 @@ public abstract class on_level
         }
     }
 
-    protected sledge[] cars => ((sledge[])typeof(game_controller_script).GetField("sledge_copy", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(g)).Where(c => c != null).ToArray();
+    /// <summary>A private field of the controller.</summary>
+    protected T private_field<T>(string name) => (T)typeof(game_controller_script).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(g);
+
+    protected sledge[] cars => private_field<sledge[]>("sledge_copy").Where(c => c != null).ToArray();
 
     protected sledge player => cars[0];
 }
