@@ -11,7 +11,7 @@ public class Location_Dest : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         g_c = GameObject.Find("game_controller").GetComponent<game_controller_script>();
-        loc_m_m = GameObject.Instantiate(location_minimap) as GameObject;
+        loc_m_m = GameObject.Instantiate(location_minimap);
         loc_m_m.transform.position = new Vector3(transform.position.x, 550, transform.position.z);
         loc_m_m.tag = "del";
     }
@@ -22,7 +22,7 @@ public class Location_Dest : MonoBehaviour {
 	}
     void OnTriggerEnter(Collider other) {
         if (other.gameObject.GetComponentInParent<sledge>()!=null && !start) {
-            a_s_clone = GameObject.Instantiate(a_s) as GameObject;
+            a_s_clone = GameObject.Instantiate(a_s);
             a_s_clone.tag = "del";
             AudioSource a_source = a_s_clone.GetComponent<AudioSource>();
             // The saved volume runs 0 to 100, so 75 gives 0.75. A missing key reads as 0, which is

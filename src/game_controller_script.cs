@@ -315,7 +315,7 @@ public class game_controller_script : MonoBehaviour
 
     void Start()
     {
-        Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+        Screen.sleepTimeout = SleepTimeout.NeverSleep;
         // Only materials 0–5 get the reflection cubemap. They cover the player and up to 5 bots,
         // and sledge_copy_count_m holds no value above 6.
         for (int set_cubemap_car = 0; set_cubemap_car < 6; set_cubemap_car++) {
@@ -473,8 +473,8 @@ public class game_controller_script : MonoBehaviour
             if (time_delta < 10000)
             {
 
-                tx_timer.color = new Vector4(1, 1 - ((float)time_milis / 1000f), 1 - ((float)time_milis / 1000f), 1);
-                tx_timer.transform.localScale = new Vector2(1 + ((float)time_milis / 2000f), 1 + ((float)time_milis / 2000f));
+                tx_timer.color = new Vector4(1, 1 - (time_milis / 1000f), 1 - (time_milis / 1000f), 1);
+                tx_timer.transform.localScale = new Vector2(1 + (time_milis / 2000f), 1 + (time_milis / 2000f));
             }
             else
             {
@@ -519,8 +519,8 @@ public class game_controller_script : MonoBehaviour
 
             if (time_delta < 10000)
             {
-                tx_timer.color = new Vector4(1, 1 - ((float)time_milis / 1000f), 1 - ((float)time_milis / 1000f), 1);
-                tx_timer.transform.localScale = new Vector2(1 + ((float)time_milis / 2000f), 1 + ((float)time_milis / 2000f));
+                tx_timer.color = new Vector4(1, 1 - (time_milis / 1000f), 1 - (time_milis / 1000f), 1);
+                tx_timer.transform.localScale = new Vector2(1 + (time_milis / 2000f), 1 + (time_milis / 2000f));
             }
             else
             {
@@ -1339,7 +1339,7 @@ public class game_controller_script : MonoBehaviour
         }
 
         // The player is always slot 0. Controls, HUD, checkpoints and the result all read slot 0.
-        sledge_copy[0] = Instantiate(sledge_original[chosen_car]) as sledge;
+        sledge_copy[0] = Instantiate(sledge_original[chosen_car]);
         sledge_copy[0].gameObject.transform.SetPositionAndRotation(GameObject.Find("s_1").transform.position, GameObject.Find("s_1").transform.rotation);
         sledge_copy[0].isBot = false;
 
@@ -1358,9 +1358,9 @@ public class game_controller_script : MonoBehaviour
         // Upgrades add a share of the base stats. Car 0 with pe 5 gets 1900 + 380 × 0.5 = 2090
         // speed. With m 2 it gets 200 + 50 × 0.5 = 225 torque, and with lf 10 it gets 0.8 + 0.4 ×
         // 1 = 1.2 friction.
-        sledge_copy[0].speed = car_powers[chosen_car] + (car_powers[chosen_car] / 5) * ((float)PlayerPrefs.GetInt("c_" + chosen_car + "_pe") / 10.0f);
-        sledge_copy[0].torque = car_manages[chosen_car] + (car_manages[chosen_car] / 4f) * ((float)PlayerPrefs.GetInt("c_" + chosen_car + "_m") / 4.0f);
-        sledge_copy[0].friction = car_frictions[chosen_car] + (car_frictions[chosen_car] / 2) * ((float)PlayerPrefs.GetInt("c_" + chosen_car + "_lf") / 10.0f);
+        sledge_copy[0].speed = car_powers[chosen_car] + (car_powers[chosen_car] / 5) * (PlayerPrefs.GetInt("c_" + chosen_car + "_pe") / 10.0f);
+        sledge_copy[0].torque = car_manages[chosen_car] + (car_manages[chosen_car] / 4f) * (PlayerPrefs.GetInt("c_" + chosen_car + "_m") / 4.0f);
+        sledge_copy[0].friction = car_frictions[chosen_car] + (car_frictions[chosen_car] / 2) * (PlayerPrefs.GetInt("c_" + chosen_car + "_lf") / 10.0f);
 
         AudioSource sound_volume;
         sound_volume = sledge_copy[0].GetComponent<AudioSource>();
@@ -1371,7 +1371,7 @@ public class game_controller_script : MonoBehaviour
         for ( int i = 1; i < sledge_copy_count; i++ )
         {
             int chosen_car2 = bot_models[current_level, i]; ////выбранный бот
-            sledge_copy[i] = Instantiate(sledge_original[chosen_car2]) as sledge;
+            sledge_copy[i] = Instantiate(sledge_original[chosen_car2]);
             // A lone bot starts from s_8. Otherwise bot i uses s_(i+1), so the map needs s_2 up to
             // s_<count>.
             if (sledge_copy_count == 2)
