@@ -350,7 +350,7 @@ public class game_controller_script : MonoBehaviour
         music_player = GetComponentInChildren<AudioSource>();
         // This seeds old_theme so that the first play_music pick excludes a random track.
         old_theme = Random.Range(0, music_list.Length);
-        arrow = GameObject.Find("Main Camera").gameObject.transform.Find("arrow").GetComponent<arrow_script>();
+        arrow = GameObject.Find("Main Camera").transform.Find("arrow").GetComponent<arrow_script>();
         // This is the time limit in ms for this level, for example 145000 is 2:25.000. It is 0
         // where the level has no limit.
         time_delta = timer_arr[current_level];
@@ -582,7 +582,7 @@ public class game_controller_script : MonoBehaviour
                 // car starts before every car has moved.
                 for (int z = 0; z < sledge_copy_count; z++)
                 {
-                    sledge_copy[z].gameObject.transform.position += new Vector3(0, 0.05f, 0);
+                    sledge_copy[z].transform.position += new Vector3(0, 0.05f, 0);
                 }
                 for (int z = 0; z < sledge_copy_count; z++)
                 {
@@ -1340,7 +1340,7 @@ public class game_controller_script : MonoBehaviour
 
         // The player is always slot 0. Controls, HUD, checkpoints and the result all read slot 0.
         sledge_copy[0] = Instantiate(sledge_original[chosen_car]);
-        sledge_copy[0].gameObject.transform.SetPositionAndRotation(GameObject.Find("s_1").transform.position, GameObject.Find("s_1").transform.rotation);
+        sledge_copy[0].transform.SetPositionAndRotation(GameObject.Find("s_1").transform.position, GameObject.Find("s_1").transform.rotation);
         sledge_copy[0].isBot = false;
 
         if (chosen_car == 5)
@@ -1351,8 +1351,8 @@ public class game_controller_script : MonoBehaviour
         {
             sledge_copy[0].height = 1.5f;
         }
-        sledge_copy[0].sledge_go.transform.Find("car").gameObject.transform.Find("Body_LOD0").gameObject.GetComponentInChildren<Renderer>().sharedMaterial = material_car[0];
-        sledge_copy[0].sledge_go.transform.Find("car").gameObject.transform.Find("Body_LOD1").gameObject.GetComponentInChildren<Renderer>().sharedMaterial = material_car[0];
+        sledge_copy[0].sledge_go.transform.Find("car").Find("Body_LOD0").GetComponentInChildren<Renderer>().sharedMaterial = material_car[0];
+        sledge_copy[0].sledge_go.transform.Find("car").Find("Body_LOD1").GetComponentInChildren<Renderer>().sharedMaterial = material_car[0];
 
 
         // Upgrades add a share of the base stats. Car 0 with pe 5 gets 1900 + 380 × 0.5 = 2090
@@ -1376,18 +1376,18 @@ public class game_controller_script : MonoBehaviour
             // s_<count>.
             if (sledge_copy_count == 2)
             {
-                sledge_copy[i].gameObject.transform.SetPositionAndRotation(GameObject.Find("s_8").transform.position, GameObject.Find("s_8").transform.rotation);
+                sledge_copy[i].transform.SetPositionAndRotation(GameObject.Find("s_8").transform.position, GameObject.Find("s_8").transform.rotation);
             }
             else
             {
-                sledge_copy[i].gameObject.transform.SetPositionAndRotation(GameObject.Find("s_" + (i + 1)).transform.position, GameObject.Find("s_" + (i + 1)).transform.rotation);
+                sledge_copy[i].transform.SetPositionAndRotation(GameObject.Find("s_" + (i + 1)).transform.position, GameObject.Find("s_" + (i + 1)).transform.rotation);
             }
 
             
             sledge_copy[i].isBot = true;
 
-            sledge_copy[i].sledge_go.transform.Find("car").gameObject.transform.Find("Body_LOD0").gameObject.GetComponentInChildren<Renderer>().sharedMaterial = material_car[i];
-            sledge_copy[i].sledge_go.transform.Find("car").gameObject.transform.Find("Body_LOD1").gameObject.GetComponentInChildren<Renderer>().sharedMaterial = material_car[i];
+            sledge_copy[i].sledge_go.transform.Find("car").Find("Body_LOD0").GetComponentInChildren<Renderer>().sharedMaterial = material_car[i];
+            sledge_copy[i].sledge_go.transform.Find("car").Find("Body_LOD1").GetComponentInChildren<Renderer>().sharedMaterial = material_car[i];
 
             // Bot speed scales with model weight. At level 0 model 1 (weight 270) gets 2500 ×
             // (1.08 × 0.93 + 0.05) ≈ 2636, and model 0 (weight 160) gets about 1613.
