@@ -27,12 +27,10 @@ public class camera_controller : MonoBehaviour {
         void LateUpdate () {
 
        float wantedHeight = car.position.y + height;
-       float myHeight = transform.position.y;
-       float myHeight2 = myHeight;
        // Closes heightDampening*deltaTime of the gap per frame, e.g. 0.1 at 50 fps.
-       myHeight2 = Mathf.Lerp(myHeight2,wantedHeight, heightDampening * Time.deltaTime);
+       float myHeight = Mathf.Lerp(transform.position.y,wantedHeight, heightDampening * Time.deltaTime);
        // Trails opposite the velocity, not the car's facing, so reversing swings it ahead.
-       transform.position = new Vector3(car.position.x + (-localVelocity.normalized.x * distance), myHeight2, car.position.z + (-localVelocity.normalized.z * distance));
+       transform.position = new Vector3(car.position.x + (-localVelocity.normalized.x * distance), myHeight, car.position.z + (-localVelocity.normalized.z * distance));
        transform.LookAt(cam_look);
 
     }
