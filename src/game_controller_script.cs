@@ -478,7 +478,7 @@ public class game_controller_script : MonoBehaviour
             }
             else
             {
-                tx_timer.color = new Vector4(1, 1, 1, 1);
+                tx_timer.color = Color.white;
             }
         }
 
@@ -524,7 +524,7 @@ public class game_controller_script : MonoBehaviour
             }
             else
             {
-                tx_timer.color = new Vector4(1, 1, 1, 1);
+                tx_timer.color = Color.white;
             }
         }
         // game_time counts up from GO to the finish in every mode. It is the time shown in the
