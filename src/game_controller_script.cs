@@ -1362,9 +1362,9 @@ public class game_controller_script : MonoBehaviour
         sledge_copy[0].torque = car_manages[chosen_car] + (car_manages[chosen_car] / 4f) * (PlayerPrefs.GetInt("c_" + chosen_car + "_m") / 4.0f);
         sledge_copy[0].friction = car_frictions[chosen_car] + (car_frictions[chosen_car] / 2) * (PlayerPrefs.GetInt("c_" + chosen_car + "_lf") / 10.0f);
 
-        AudioSource sound_volume;
-        sound_volume = sledge_copy[0].GetComponent<AudioSource>();
-        sound_volume.volume = PlayerPrefs.GetInt("snd_volume") / 100f;
+        AudioSource car_sound;
+        car_sound = sledge_copy[0].GetComponent<AudioSource>();
+        car_sound.volume = PlayerPrefs.GetInt("snd_volume") / 100f;
 
 
 
@@ -1417,8 +1417,8 @@ public class game_controller_script : MonoBehaviour
 
 
             
-            sound_volume = sledge_copy[i].GetComponent<AudioSource>();
-            sound_volume.volume = PlayerPrefs.GetInt("snd_volume") / 100f;
+            car_sound = sledge_copy[i].GetComponent<AudioSource>();
+            car_sound.volume = PlayerPrefs.GetInt("snd_volume") / 100f;
 
         }
 
